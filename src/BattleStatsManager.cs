@@ -58,12 +58,15 @@ public class BattleStatsManager : MonoBehaviour
     /// </summary>
     public void StartStatTracking()
     {
-        // Counters are reset before the handlers are subscribed.
+        // Counters are reset before the handlers are subscribed, and the handlers are removed
+        // first so that each event is counted once.
         battleStats = new BattleStats();
 
+        StopStatTracking();
         UFE.OnBlock += UFE_OnBlock;
         UFE.OnHit += UFE_OnHit;
         UFE.OnMove += UFE_OnMove;
+        UFE.OnBasicMove += UFE_OnBasicMove;
     }
 
     /// <summary>
@@ -74,6 +77,7 @@ public class BattleStatsManager : MonoBehaviour
         UFE.OnBlock -= UFE_OnBlock;
         UFE.OnHit -= UFE_OnHit;
         UFE.OnMove -= UFE_OnMove;
+        UFE.OnBasicMove -= UFE_OnBasicMove;
     }
 
     private void UFE_OnGameBegin(

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -93,9 +94,9 @@ public class StageManager : MonoBehaviour
 
         foreach (var stage in this.stageSet.Stages)
         {
-            // Only externally stored stages have a bundle URI. Bundled ones are skipped, so the
-            // list can be shorter than the set.
-            if (stage.DefinitionPath.androidResourcePath.location == DynamicAssetManager.AndroidResourceDefinition.Location.EXTERNAL)
+            // Only remote stages are listed. Bundled ones are skipped, so the list can be shorter
+            // than the set.
+            if (stage.DefinitionPath.androidResourcePath.location == ResourceLocation.Remote)
             {
                 list.Add(stage.DefinitionPath.androidResourcePath.bundleUri);
             }

@@ -36,11 +36,13 @@ public class StoryProgressScreen : BaseScreen
     /// fight events. These two pairs must stay matched.
     /// </summary>
     private void OnEnable() {
+        FightManager.Instance.EnableEvents();
         FightManager.Instance.OnFightPreparationReady += OnFightReady;
         FightManager.Instance.OnFightPreparationFail += OnFightFail;
     }
 
     private void OnDisable() {
+        FightManager.Instance.DisableEvents();
         FightManager.Instance.OnFightPreparationReady -= OnFightReady;
         FightManager.Instance.OnFightPreparationFail -= OnFightFail;
     }

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// A punching or kicking combo set of a character.
+/// </summary>
+public class GameCharacterComboSet : ScriptableObject
+{
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// The ways a fight can be played.
+/// </summary>
+public enum GamePlayMode
+{
+    Versus,
+    Online,
+    Story
+}
