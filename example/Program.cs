@@ -13,7 +13,7 @@ using UnityEngine.UI;
 /// </summary>
 public static class Program
 {
-    private const float FrameTime = 1f / 30f;
+    public const float FrameTime = 1f / 30f;
 
     public static int Main()
     {
@@ -83,7 +83,7 @@ public static class Program
     /// <summary>
     /// The MainMenu scene: the screens under a ScreenManager, the message box under a PopupManager.
     /// </summary>
-    private static StoryProgressScreen BuildMainMenu()
+    public static StoryProgressScreen BuildMainMenu()
     {
         GameObject screens = Node("ScreenManager", null, false);
         screens.AddComponent<ScreenManager>();
@@ -160,7 +160,7 @@ public static class Program
         return GameManager.Instance.BattleStatsManager.BattleStats;
     }
 
-    private static void RunFrames(int count)
+    public static void RunFrames(int count)
     {
         for (int i = 0; i < count; i++)
         {
@@ -168,7 +168,7 @@ public static class Program
         }
     }
 
-    private static GameObject Node(string name, Transform parent, bool active)
+    public static GameObject Node(string name, Transform parent, bool active)
     {
         var node = new GameObject(name);
         node.SetActive(active);
@@ -179,12 +179,12 @@ public static class Program
     /// <summary>
     /// Sets a serialized field, as the scene file does.
     /// </summary>
-    private static void SetField(object target, string name, object value)
+    public static void SetField(object target, string name, object value)
     {
         target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
     }
 
-    private static T Field<T>(object target, string name)
+    public static T Field<T>(object target, string name)
     {
         return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
     }

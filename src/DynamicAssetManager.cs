@@ -52,12 +52,8 @@ public class DynamicAssetManager : Singleton<DynamicAssetManager>
                 yield break;
             }
 
-            var bundle = download.assetBundle;
-            if (bundle != null)
-            {
-                var assets = bundle.LoadAllAssets<T>();
-                asset = assets.Length > 0 ? assets[0] : null;
-            }
+            var assets = download.assetBundle.LoadAllAssets<T>();
+            asset = assets.Length > 0 ? assets[0] : null;
         }
 
         if (asset == null)

@@ -22,10 +22,6 @@ namespace UnityEngine
             {
                 return parentTransform;
             }
-            set
-            {
-                SetParent(value);
-            }
         }
 
         public int childCount
@@ -188,11 +184,6 @@ namespace UnityEngine
             x *= scale.x;
             y *= scale.y;
             z *= scale.z;
-        }
-
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
-        {
-            return new Vector3(Mathf.Lerp(a.x, b.x, t), Mathf.Lerp(a.y, b.y, t), Mathf.Lerp(a.z, b.z, t));
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b)
