@@ -149,8 +149,7 @@ namespace UnityEngine
                 string file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
                 if (File.Exists(file + ".json"))
                 {
-                    asset = (Object)Activator.CreateInstance(type);
-                    JsonUtility.FromJsonOverwrite(File.ReadAllText(file + ".json"), asset);
+                    asset = JsonUtility.AssetFromJson(File.ReadAllText(file + ".json"), type);
                 }
                 else if (File.Exists(file + ".txt"))
                 {
@@ -197,6 +196,16 @@ namespace UnityEngine
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
             JsonConvert.PopulateObject(json, objectToOverwrite, settings);
+        }
+
+        /// <summary>
+        /// A new asset of the type, populated from the JSON.
+        /// </summary>
+        internal static Object AssetFromJson(string json, Type type)
+        {
+            var asset = (Object)Activator.CreateInstance(type);
+            FromJsonOverwrite(json, asset);
+            return asset;
         }
 
         private class FieldResolver : DefaultContractResolver
@@ -309,9 +318,7 @@ namespace UnityEngine
 
         public T[] LoadAllAssets<T>() where T : Object
         {
-            var asset = (T)Activator.CreateInstance(typeof(T));
-            JsonUtility.FromJsonOverwrite(json, asset);
-            return new T[] { asset };
+            return new T[] { (T)JsonUtility.AssetFromJson(json, typeof(T)) };
         }
     }
 
