@@ -31,13 +31,13 @@ public class BattleStatsManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Removes only the begin and end handlers. The per-battle handlers are removed by
-    /// StopStatTracking.
+    /// Removes the begin and end handlers, and the per-battle handlers through StopStatTracking.
     /// </summary>
     public void OnDestroy()
     {
         UFE.OnGameBegin -= UFE_OnGameBegin;
         UFE.OnGameEnds -= UFE_OnGameEnds;
+        StopStatTracking();
     }
 
     /// <summary>

@@ -23,7 +23,7 @@ public class CustomClient : MonoBehaviour
 	private CustomNetworkDiscovery networkDiscovery;
 	private NetworkClient networkClient;
 
-	private int hostCharacterId;
+	private int hostCharacterId = -1;
 	private string hostIpAddress;
 
 	[SerializeField]
@@ -60,6 +60,13 @@ public class CustomClient : MonoBehaviour
 			CharacterManager.Instance.OnCharacterDefinitionDownloadSuccess -= OnFullCharacterRetrieved;
 			CharacterManager.Instance.OnCharacterDefinitionDownloadFail -= OnFullCharacterRetrievedFailed;
 		}
+
+		networkDiscovery.OnReceivedHostData -= this.OnReceivedHostBroadcast;
+		if(networkDiscovery.running)
+		{
+			networkDiscovery.StopBroadcast();
+		}
+		networkClient.Shutdown();
 	}
 
 	private void SetCharacter(CharacterInfo baseCharacter, GameCharacter gameCharacter)
@@ -72,16 +79,18 @@ public class CustomClient : MonoBehaviour
 
 	private void OnReceivedHostBroadcast(string ipAddress, string data)
 	{
+		// Only the first broadcast heard is handled: listening stops here.
+		networkDiscovery.StopBroadcast();
 		hostIpAddress = ipAddress;
 		networkClient.Connect(ipAddress, ServerPort);
 		// A broadcast payload that is not a number gives -1; the availability check then decides
 		// whether any load is started.
 		hostCharacterId = data.ToInt(-1);
+		// The client waits to join only while the host's fighter is loading.
 		if(CharacterManager.Instance.IsCharacterAvailable(hostCharacterId)){
 			CharacterManager.Instance.RetrieveFullCharacter(hostCharacterId);
+			StartCoroutine(StartWaitingToJoin());
 		}
-		// Each broadcast received starts another waiting coroutine and another Connect call.
-		StartCoroutine(StartWaitingToJoin());
 	}
 
 	private void OnConnectedToHost(NetworkMessage message)
@@ -100,20 +109,23 @@ public class CustomClient : MonoBehaviour
 
 	private void OnFullCharacterRetrieved(int characterId)
 	{
-		// The host's fighter always goes into slot 1 of the character config, whatever id was
-		// loaded.
-		SetCharacter(UFE.config.characters[1], FightManager.Instance.FoeGameCharacter);
-		hostCharacterIsLoaded = true;
+		// Only the host's fighter counts; it goes into slot 1 of the character config.
+		if(characterId == hostCharacterId){
+			SetCharacter(UFE.config.characters[1], CharacterManager.Instance.GetCharacter(characterId));
+			hostCharacterIsLoaded = true;
+		}
 	}
 	private void OnFullCharacterRetrievedFailed(string message)
 	{
+		// Without the host's fighter the client stops waiting to join.
+		StopAllCoroutines();
 		Debug.LogError("[Client error] Failed to load host character.");
 	}
 
 	private IEnumerator StartWaitingToJoin()
 	{
 		// The local fighter id is sent only after both the connection and the host's fighter are
-		// in place; if the load fails or is never started, this loop never ends.
+		// in place; a failed load stops this coroutine.
 		while(!connectedToHost || !hostCharacterIsLoaded)
 		{
 			yield return null;

@@ -18,7 +18,7 @@ public class CustomHost : CharacterSelectionScreen
 	private const string ReadyMessage = "Ready";
 
 	private CustomNetworkDiscovery networkDiscovery;
-	private int clientCharacterId;
+	private int clientCharacterId = -1;
 
 	private void Awake()
 	{
@@ -43,6 +43,10 @@ public class CustomHost : CharacterSelectionScreen
 
 	private void OnDestroy()
 	{
+		if(GameManager.Instance != null){
+			CharacterManager.Instance.OnCharacterDefinitionDownloadSuccess -= OnFullCharacterRetrieved;
+			CharacterManager.Instance.OnCharacterDefinitionDownloadFail -= OnFullCharacterRetrievedFailed;
+		}
 		NetworkServer.UnregisterHandler(GameMessageType);
 		NetworkServer.Shutdown();
 	}
@@ -77,9 +81,12 @@ public class CustomHost : CharacterSelectionScreen
 
 	private void OnFullCharacterRetrieved(int characterId)
 	{
-		// The client's fighter is written to slot 1, the same slot the client uses for the host's
-		// fighter.
-		SetCharacter(UFE.config.characters[1], FightManager.Instance.FoeGameCharacter);
+		// Only the client's fighter counts. It is written to slot 1, the same slot the client uses
+		// for the host's fighter.
+		if(characterId != clientCharacterId){
+			return;
+		}
+		SetCharacter(UFE.config.characters[1], CharacterManager.Instance.GetCharacter(characterId));
 		
 		// The reply tells the client it may join; it must equal ReadyMessage in CustomClient,
 		// which is compared without regard to case.

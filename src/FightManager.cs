@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 
 using Extensions.System;
 
@@ -27,6 +28,7 @@ public class FightManager : MonoBehaviour
     private int foeLevelOverrideValue;
 
     private int loadedCharacters;
+    private List<int> awaitedCharacters = new List<int>();
     private bool loadedStage;
 
     public static FightManager Instance
@@ -135,6 +137,7 @@ public class FightManager : MonoBehaviour
         // from zero.
         this.StopAllCoroutines();
         this.loadedCharacters = 0;
+        this.awaitedCharacters.Clear();
         this.loadedStage = false;
         this.StartCoroutine(this.StartPreparingFight(characterId0, characterId1, stageId));
     }
@@ -183,8 +186,11 @@ public class FightManager : MonoBehaviour
 
     private void OnCharacterDownloadSucceded(int characterId)
     {
-        // The id is not checked, so any download success counts toward the two fighters.
-        this.loadedCharacters++;
+        // Only a download of a fighter this preparation still awaits counts toward the two fighters.
+        if (this.awaitedCharacters.Remove(characterId))
+        {
+            this.loadedCharacters++;
+        }
     }
 
     public System.Collections.IEnumerator StartPreparingFight(int characterId1, int characterId2, int stageId)
@@ -196,6 +202,7 @@ public class FightManager : MonoBehaviour
         }
         else
         {
+            this.awaitedCharacters.Add(characterId1);
             CharacterManager.Instance.RetrieveFullCharacter(characterId1);
         }
 
@@ -205,6 +212,7 @@ public class FightManager : MonoBehaviour
         }
         else
         {
+            this.awaitedCharacters.Add(characterId2);
             CharacterManager.Instance.RetrieveFullCharacter(characterId2);
         }
 

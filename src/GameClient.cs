@@ -85,6 +85,7 @@ public class GameClient : MonoBehaviour
 		// Setup network client
 		networkClient = new NetworkClient();
 		networkClient.RegisterHandler(MsgType.Connect, OnConnectedToHost);
+		networkClient.RegisterHandler(MsgType.Disconnect, OnDisconnectedFromHost);
 		networkClient.RegisterHandler(GameMessageType, OnReceivedHostReady);
 	}
 
@@ -98,6 +99,7 @@ public class GameClient : MonoBehaviour
 		if(networkClient != null)
 		{
 			networkClient.UnregisterHandler(MsgType.Connect);
+			networkClient.UnregisterHandler(MsgType.Disconnect);
 			networkClient.UnregisterHandler(GameMessageType);
 			networkClient.Shutdown();
 		}
@@ -112,14 +114,23 @@ public class GameClient : MonoBehaviour
 	private void OnReceivedHostBroadcast(string ipAddress, string data)
 	{
 		remoteIPAddress = ipAddress;
-		// A Connect is made for every broadcast heard, while the host keeps broadcasting.
-		networkClient.Connect(ipAddress, ServerPort);
+		// Broadcasts heard while connected make no new Connect.
+		if(!connectedToHost)
+		{
+			networkClient.Connect(ipAddress, ServerPort);
+		}
 	}
 
 	private void OnConnectedToHost(NetworkMessage message)
 	{
 		connectedToHost = true;
 		OnHostConnect();
+	}
+
+	private void OnDisconnectedFromHost(NetworkMessage message)
+	{
+		connectedToHost = false;
+		OnHostDisconnect();
 	}
 
 	private void OnReceivedHostReady(NetworkMessage message)

@@ -151,9 +151,9 @@ public class PersistentData
         if(secondsToRechargeEnergy <= 0)
         {
             secondsToRechargeEnergy += 600; // 10 minutes
-            // This increment is not clamped, so a tick can push energy past the 25 cap used
-            // elsewhere.
+            // The result is capped at 25, as in RechargeEnergy.
             ++currentEnergy;
+            currentEnergy = currentEnergy.ClampTo(0, 25);
         }
     }
 }

@@ -81,6 +81,12 @@ public class StageManager : MonoBehaviour
         DynamicAssetManager.OnAssetLoadSuccess += this.OnDynamicAssetLoadSuccess;
     }
 
+    private void OnDisable()
+    {
+        DynamicAssetManager.OnAssetLoadError -= this.OnDynamicAssetLoadError;
+        DynamicAssetManager.OnAssetLoadSuccess -= this.OnDynamicAssetLoadSuccess;
+    }
+
     private void OnDestroy()
     {
         DynamicAssetManager.OnAssetLoadError -= this.OnDynamicAssetLoadError;

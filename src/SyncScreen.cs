@@ -47,6 +47,7 @@ public class SyncScreen : BaseScreen
                 // The timer is cleared before the popup is shown, so the time-out fires only once.
                 currentTime = 0f;
                 timeOutActive = false;
+                OnSyncTimeOut();
                 NotifyAndReturnToMainMenu("Time out error", "The waiting time has been exceeded.");
             }
         }

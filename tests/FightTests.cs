@@ -28,6 +28,19 @@ public class FightTests : SceneTest
     }
 
     [Fact]
+    public void OtherDownloadsDoNotCountTowardTheFightersAwaited()
+    {
+        string file = System.IO.Path.Combine(dataPath, "Bruno.json");
+        System.IO.File.WriteAllText(file, "{}");
+        CharacterManager.Instance.GetCharacter(2).DefinitionPath.androidResourcePath = new ResourcePath { location = ResourceLocation.Remote, bundleUri = new System.Uri(file).AbsoluteUri };
+        bool foeLoaded = false;
+        FightManager.Instance.OnFightPreparationReady += () => { foeLoaded = CharacterManager.Instance.IsCharacterDownloaded(2); };
+        CharacterManager.Instance.RetrieveFullCharacter(1);
+        Assert.Equal("ready", Prepare(0, 2));
+        Assert.True(foeLoaded);
+    }
+
+    [Fact]
     public void FightWithoutEnergyFailsAndLoadsNothing()
     {
         GameManager.Instance.PersistentData.currentEnergy = 0;

@@ -27,18 +27,38 @@ public class NetworkTests : SceneTest
         Program.RunFrames(30);
         Assert.True(prepared);
 
+        int downloads = 0;
+        CharacterManager.Instance.OnCharacterDefinitionDownloadSuccess += id => downloads++;
         CustomHost host = Side<CustomHost>("Host");
+        // A second broadcaster of the host's fighter, heard in the same frame as the host.
+        CustomNetworkDiscovery echo = Program.Node("Echo", null, true).AddComponent<CustomNetworkDiscovery>();
+        echo.broadcastInterval = 100;
+        echo.broadcastData = "0";
+        echo.StartAsServer();
         CustomClient client = Side<CustomClient>("Client");
+        for (int frame = 0; frame < 15 && !Program.Field<bool>(client, "hostCharacterIsLoaded"); frame++)
+        {
+            Program.RunFrames(1);
+        }
+        Assert.Equal("Kenji", UFE.config.characters[1].characterPrefab.name);
         Program.RunFrames(15);
         Assert.True(UFE.GameHosted);
         Assert.False(host.GetComponent<CustomNetworkDiscovery>().running);
-        Assert.True(Program.Field<bool>(client, "hostCharacterIsLoaded"));
+        Assert.Equal(2, downloads);
         Assert.Equal(2, Program.Field<int>(host, "clientCharacterId"));
+        Assert.Equal("Bruno", UFE.config.characters[1].characterPrefab.name);
         Assert.Equal("localhost", UFE.JoinedAddress);
 
-        Program.Field<NetworkClient>(client, "networkClient").Shutdown();
+        Object.Destroy(client.gameObject);
         Program.RunFrames(3);
         Assert.True(host.GetComponent<CustomNetworkDiscovery>().running);
+
+        Object.Destroy(host.gameObject);
+        Program.RunFrames(1);
+        UFE.config.characters[1].characterPrefab = null;
+        CharacterManager.Instance.RetrieveFullCharacter(2);
+        Program.RunFrames(2);
+        Assert.Null(UFE.config.characters[1].characterPrefab);
     }
 
     [Fact]
@@ -46,11 +66,12 @@ public class NetworkTests : SceneTest
     {
         GameHost host = Side<GameHost>("Host");
         GameClient client = Side<GameClient>("Client");
-        int connected = 0, clientReady = 0, hostConnected = 0, hostReady = 0;
+        int connected = 0, clientReady = 0, hostConnected = 0, hostReady = 0, hostLost = 0;
         host.OnClientConnected += () => connected++;
         host.OnClientReady += () => clientReady++;
         client.OnHostConnect += () => hostConnected++;
         client.OnHostReady += () => hostReady++;
+        client.OnHostDisconnect += () => hostLost++;
         host.Initialize();
         client.Initialize();
         Program.RunFrames(6);
@@ -75,6 +96,11 @@ public class NetworkTests : SceneTest
         Assert.Equal(1, client.RemoteCharacterId);
         Assert.Equal(3, client.StageId);
         Assert.Equal(1, hostReady);
+
+        host.Deinitialize();
+        Program.RunFrames(1);
+        Assert.Equal(1, hostLost);
+        Assert.False(client.ConnectedToHost);
     }
 
     [Fact]

@@ -25,6 +25,10 @@ public class RulesTests
         Assert.Equal(10, data.currentEnergy);
         data.EnergyTick();
         Assert.Equal(new[] { 600, 11 }, new[] { data.secondsToRechargeEnergy, data.currentEnergy });
+        data.currentEnergy = 25;
+        data.secondsToRechargeEnergy = 1;
+        data.EnergyTick();
+        Assert.Equal(25, data.currentEnergy);
     }
 
     [Fact]
