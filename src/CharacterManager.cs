@@ -198,9 +198,9 @@ public class CharacterManager : MonoBehaviour
     public void RetrieveFullCharacter(int characterId)
     {
         // An unknown identifier throws here, before any load request starts.
-        var chararacter = GetCharacter(characterId);
+        var character = GetCharacter(characterId);
 
-        var dataLocator = chararacter.DefinitionPath.androidResourcePath;
+        var dataLocator = character.DefinitionPath.androidResourcePath;
 
         int requestId = DynamicAssetManager.Instance.LoadAssetAsync<CharacterDefinition>(dataLocator);
         // The pairing lets the shared load events be matched back to this character.

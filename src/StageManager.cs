@@ -170,7 +170,7 @@ public class StageManager : MonoBehaviour
         }
     }
 
-    private void OnDynamicAssetLoadSuccess(int requestId, UnityEngine.Object o)
+    private void OnDynamicAssetLoadSuccess(int requestId, UnityEngine.Object asset)
     {
         if (this.stageRequests.Exists(item => item.Item2 == requestId))
         {
@@ -180,9 +180,9 @@ public class StageManager : MonoBehaviour
             var stage = this.stageSet.Stages.Find(x => x.Identifier == stageIdentifier);
             // Caching the definition lets later loads of this stage take the synchronous path. The
             // stage is found because requests are only added for known identifiers.
-            stage.StageDefinition = (StageDefinition)o;
+            stage.StageDefinition = (StageDefinition)asset;
 
-            this.OnStageLoadSuccess((StageDefinition)o);
+            this.OnStageLoadSuccess((StageDefinition)asset);
         }
     }
 }
