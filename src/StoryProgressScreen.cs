@@ -62,15 +62,15 @@ public class StoryProgressScreen : BaseScreen
         for (int i = 0; i < charactersContainer.childCount; i++) {
             Destroy(charactersContainer.GetChild(i).gameObject);
         }
-        Chapters chapters = (Chapters)Resources.Load("Chapters", typeof(Chapters));
-        int indexer = 0;
+        Chapters chapters = Resources.Load<Chapters>("Chapters");
+        int chapterIndex = 0;
         // There is one button per chapter entry. The stored value is unused here, because the loop
         // index becomes ChapterNumber.
-        foreach (int c in chapters.storyChapters) {
-            ChapterButton c_ = Instantiate(chapterPrefab, charactersContainer);
-            c_.ChapterNumber = indexer;
-            SetStars(c_);
-            indexer++;
+        foreach (int opponentCharacterId in chapters.storyChapters) {
+            ChapterButton chapterButton = Instantiate(chapterPrefab, charactersContainer);
+            chapterButton.ChapterNumber = chapterIndex;
+            SetStars(chapterButton);
+            chapterIndex++;
         }
         // The selector starts one element before the current chapter, clamped at 0, and then lerps
         // to it. For example, chapter 3 starts on element 2 and moves to 3.
@@ -94,7 +94,7 @@ public class StoryProgressScreen : BaseScreen
     /// Easy gives 1, Medium 3 and any other level 5. Children with an index above enemyStars are
     /// left as they are in the prefab. Every button sends the same level to FightManager.
     /// </summary>
-    private void SetStars(ChapterButton cB) {
+    private void SetStars(ChapterButton chapterButton) {
         int enemyStars = 0;
         if (GameManager.Instance.dificultyLevel == DificultyLevel.Easy) {
             enemyStars = 1;
@@ -105,9 +105,9 @@ public class StoryProgressScreen : BaseScreen
         else {
             enemyStars = 5;
         }
-        for (int i = 0; i < cB.starsHolder.transform.childCount; i++) {
+        for (int i = 0; i < chapterButton.starsHolder.transform.childCount; i++) {
             if(i <= enemyStars) {
-                cB.starsHolder.transform.GetChild(i).gameObject.SetActive(i <= enemyStars ? true : false);
+                chapterButton.starsHolder.transform.GetChild(i).gameObject.SetActive(true);
             }
         }
         Debug.Log(enemyStars);
@@ -122,7 +122,7 @@ public class StoryProgressScreen : BaseScreen
 
     public void Exit() {
 
-        MainScreen main = (MainScreen)ScreenManager.Instance.ShowScreen<MainScreen>();
+        ScreenManager.Instance.ShowScreen<MainScreen>();
     }
 
     public IEnumerator GoFight() {
@@ -130,18 +130,18 @@ public class StoryProgressScreen : BaseScreen
         // The screen hides and waits 0.5 s of scaled time before the fight is requested.
         animator.SetBool("Shown", false);
         yield return new WaitForSeconds(.5f);
-        Chapters chapters = (Chapters)Resources.Load("Chapters", typeof(Chapters));
-        int player2index = 0;
-        // If currentStoryChapter is outside the list, player2index stays 0.
+        Chapters chapters = Resources.Load<Chapters>("Chapters");
+        int opponentCharacterId = 0;
+        // If currentStoryChapter is outside the list, opponentCharacterId stays 0.
         for(int i = 0; i < chapters.storyChapters.Count; i++) {
             if(i == GameManager.Instance.PersistentData.currentStoryChapter) {
-                player2index = chapters.storyChapters[i];
+                opponentCharacterId = chapters.storyChapters[i];
                 break;
             }
         }
         // The integer Random.Range excludes its maximum, so the stage index runs from 0 to
         // count-1.
-        FightManager.Instance.RequestFight(GameManager.Instance.PersistentData.selectedHeroIdenftifier, player2index, UnityEngine.Random.Range(0, StageManager.Instance.GetAllStages().Count));
+        FightManager.Instance.RequestFight(GameManager.Instance.PersistentData.selectedHeroIdenftifier, opponentCharacterId, UnityEngine.Random.Range(0, StageManager.Instance.GetAllStages().Count));
 
     }
 
@@ -160,6 +160,6 @@ public class StoryProgressScreen : BaseScreen
 
     private void OnFightFail(string errorMessage)
     {
-        MainScreen main = (MainScreen)ScreenManager.Instance.ShowScreen<MainScreen>();
+        ScreenManager.Instance.ShowScreen<MainScreen>();
     }
 }

@@ -141,7 +141,7 @@ namespace UnityEngine
             return (T)Load(path, typeof(T));
         }
 
-        public static Object Load(string path, Type type)
+        private static Object Load(string path, Type type)
         {
             Object asset;
             if (!loaded.TryGetValue(path, out asset))
