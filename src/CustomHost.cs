@@ -5,8 +5,6 @@ using Extensions.System;
 using Extensions.UFE;
 using UFE3D;
 
-#pragma warning disable 0219
-
 /// <summary>
 /// Host side of the handshake: broadcasts itself, accepts one client, loads the client's fighter
 /// and replies "Ready".

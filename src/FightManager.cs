@@ -242,11 +242,9 @@ public class FightManager : MonoBehaviour
             yield return null;
         }
 
-        var characterOne = CharacterManager.Instance.GetCharacter(characterId1);
-        var characterTwo = CharacterManager.Instance.GetCharacter(characterId2);
         // The first id becomes the player and the second the foe.
-        this.playerGameCharacter = characterOne;
-        this.foeGameCharacter = characterTwo;
+        this.playerGameCharacter = CharacterManager.Instance.GetCharacter(characterId1);
+        this.foeGameCharacter = CharacterManager.Instance.GetCharacter(characterId2);
         Debug.Log("A2222");
         this.OnFightPreparationReady();
     }
