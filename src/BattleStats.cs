@@ -11,7 +11,7 @@ public sealed class BattleStats
     /// </summary>
     public bool playerWon;
 
-    // Undertake-base actions.
+    // Basic moves.
     public int crouchCount;
     public int jumpCount;
 

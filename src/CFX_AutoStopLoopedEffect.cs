@@ -4,20 +4,20 @@ using UnityEngine;
 public class CFX_AutoStopLoopedEffect : MonoBehaviour
 {
 	public float effectDuration = 2.5f;
-	private float d;
+	private float timeLeft;
 	void OnEnable()
 	{
 		// The timer resets on every enable, so a reactivated effect runs its full duration again.
-		d = effectDuration;
+		timeLeft = effectDuration;
 	}
 	
 	void Update () 
 	{
-		// Because of the d > 0 guard, Stop runs only once, on the frame the countdown crosses
+		// Because of the timeLeft > 0 guard, Stop runs only once, on the frame the countdown crosses
 		// zero.
-		if(d > 0){
-			d -= Time.deltaTime ;
-			if(d <= 0)
+		if(timeLeft > 0){
+			timeLeft -= Time.deltaTime ;
+			if(timeLeft <= 0)
 			{
 				GetComponent<ParticleSystem>().Stop(true);
 				CFX_Demo_Translate comp = gameObject.GetComponent<CFX_Demo_Translate>();
